@@ -1,0 +1,60 @@
+using System;
+using UnityEngine;
+
+public class LConductor : MonoBehaviour
+{
+
+    public GameObject wire;
+
+    public Output[]   outputs;
+
+	public Button button;
+	public UnityEngine.AudioClip sfx_Switch;
+
+    private bool isStarted;
+    private bool lineFinished;
+    private float startTime;
+    private float length;
+    private float speedFactor;
+
+    private NodeStarter starter;
+
+    private Output assignedOut;
+
+    private UnityEngine.AudioSource aud;
+    private UnityEngine.Renderer rend;
+
+    public virtual void Start()
+    {
+        length = 1;
+		aud = GetComponent<UnityEngine.AudioSource>();
+		rend = GetComponent<UnityEngine.Renderer>();
+	}
+
+	public virtual void Update()
+	{
+		if (button.Clicked())
+		{
+			Vector3 euler = transform.localEulerAngles;
+			euler.z = Mathf.Repeat(transform.localEulerAngles.z - 90, 360);
+			transform.localEulerAngles = euler;
+			
+			Globals.outc.RefreshBounds(false);
+			aud.clip = sfx_Switch;
+			aud.pitch = UnityEngine.Random.Range(0.96f, 1.04f);
+			aud.spatialBlend = 0;
+			aud.Play();
+		}
+	}
+
+	public virtual void StartLine()
+    {
+        
+    }
+
+    public virtual void SetReverse(bool state)
+    {
+        if (state) wire.GetComponent<Renderer>().material.SetFloat("_Dir", -1);
+        else wire.GetComponent<Renderer>().material.SetFloat("_Dir", 1);
+    }
+}
