@@ -45,11 +45,37 @@ public class LConductor : MonoBehaviour
 			aud.spatialBlend = 0;
 			aud.Play();
 		}
+
+		if (!isStarted)
+		{
+			foreach (Output o in outputs) if (o.isInput)
+			{
+				assignedOut = o;
+				StartLine();
+			}
+		}
+		else if (!lineFinished && Time.time - startTime >= length / (Globals.lightSpeed * speedFactor))
+		{
+			lineFinished = true;
+			assignedOut.isWorkOut = true;
+
+			foreach (Output o in outputs) if (!o.Equals(assignedOut))
+			{
+				o.starter = starter;
+				o.speedFactor = speedFactor;
+				o.isAssigned = true;
+				o.AssignNext();
+			}
+		}
 	}
 
 	public virtual void StartLine()
     {
-        
+        isStarted = true;
+        startTime = Time.time;
+        starter = assignedOut.starter;
+        speedFactor = assignedOut.speedFactor;
+        if (assignedOut.Equals(outputs[1])) SetReverse(true);
     }
 
     public virtual void SetReverse(bool state)

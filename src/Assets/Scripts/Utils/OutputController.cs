@@ -20,6 +20,7 @@ public class OutputController : MonoBehaviour
     {
         if (refresh || refreshS)
         {
+            RefreshBounds(true);
             refresh = false;;
             refreshS = false;
         }

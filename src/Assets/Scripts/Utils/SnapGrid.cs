@@ -18,6 +18,21 @@ public class SnapGrid : MonoBehaviour
 
     public virtual void Update()
     {
+        if (oldPos != (Vector2)transform.position)
+        {
+            transform.position = new Vector2(Mathf.Round(transform.position.x * 4) / 4, Mathf.Round(transform.position.y * 4) / 4);
+            if (rotate) RotateToNearest();
+        }
+
+        if (oldAngle != transform.eulerAngles.z && snapAngle > 0)
+        {
+            Vector3 euler = transform.eulerAngles;
+            euler.z = Mathf.Round(euler.z / snapAngle) * snapAngle;
+            transform.eulerAngles = euler;
+        }
+
+        oldPos = transform.position;
+        oldAngle = transform.eulerAngles.z;
     }
 
     public virtual Vector2 MouseWorldPos()

@@ -406,15 +406,11 @@ public class DrawLine : MonoBehaviour
 	}
 	public virtual Vector2 MouseWorldPos()
 	{
-		Vector2 offset = (Vector2)(Input.mousePosition - (Vector3)new Vector2(Screen.width / 2f, Screen.height / 2f));
-		float unitSize = Screen.height / 10f;
-		return new Vector2(Mathf.Round((offset.x / unitSize) * 4) * 0.25f, Mathf.Round((offset.y / unitSize) * 4) * 0.25f);
+		return Sys.MouseWorldPos(true);
 	}
 	public virtual Vector2 MouseWorldPos1()
 	{
-		Vector2 offset = (Vector2)(Input.mousePosition - (Vector3)new Vector2(Screen.width / 2f, Screen.height / 2f));
-		float unitSize = Screen.height / 10f;
-		return new Vector2(offset.x / unitSize, offset.y / unitSize);
+		return Sys.MouseWorldPos(false);
 	}
 	public virtual void DeletLastLine()
 	{
@@ -422,5 +418,6 @@ public class DrawLine : MonoBehaviour
 	}
 	public virtual void SaveMesh()
 	{
+		UnityEditor.AssetDatabase.CreateAsset(tempMesh, "Assets/" + levelName.text + ".asset");
 	}
 }

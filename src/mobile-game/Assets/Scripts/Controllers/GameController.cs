@@ -54,7 +54,7 @@ public virtual void Update(){
 		
 			Globals.lastLv +=1;
 			
-			if (Globals.lastLv >= levels.Length-1 ){
+			if (Globals.lastLv >= levels.Length ){
 				
 					Globals.menu.ShowWin();
 					Globals.lastLv = 0;

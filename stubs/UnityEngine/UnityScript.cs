@@ -1,0 +1,28 @@
+// A stand-in for UnityScript's runtime library: the dynamic Array and the length helper that the scripts call.
+using System;
+using System.Collections.Generic;
+
+namespace UnityScript.Lang
+{
+    public class Array
+    {
+        private readonly List<object> items = new List<object>();
+
+        public int length => items.Count;
+
+        public void Push(object value) => items.Add(value);
+
+        // A typed array of the items: ToBuiltin(typeof(Output)) gives an Output[].
+        public System.Array ToBuiltin(Type type)
+        {
+            System.Array typed = System.Array.CreateInstance(type, items.Count);
+            for (int i = 0; i < items.Count; i++) typed.SetValue(items[i], i);
+            return typed;
+        }
+    }
+
+    public static class Extensions
+    {
+        public static int get_length(System.Array a) => a.Length;
+    }
+}
