@@ -241,7 +241,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> doomed = new List<GameObject>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
-        public static int frameCount { get; private set; }
+        internal static int frameCount;
 
         // Set by Application.Quit.
         public static bool quit;

@@ -165,7 +165,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetColor(string name, Color value) => values[name] = value;
-        public Color GetColor(string name) => values.TryGetValue(name, out object c) ? (Color)c : default;
 
         internal Material Copy()
         {
