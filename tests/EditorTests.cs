@@ -46,8 +46,8 @@ public class EditorTests : SceneTest
         var piece = new GameObject("Bridge", typeof(SnapGrid));
         var wire = new GameObject("Wire");
         wire.transform.parent = piece.transform;
-        new GameObject("Output", typeof(Output)).transform.parent = wire.transform;
-        new GameObject("Output", typeof(Output)).transform.parent = wire.transform;
+        End(wire, 0, 0);
+        End(wire, 0, 0);
         SnapGrid snap = piece.GetComponent<SnapGrid>();
         snap.rotate = true;
         snap.snapAngle = 45;
@@ -70,17 +70,16 @@ public class EditorTests : SceneTest
         Play();
         var extra = new GameObject("Extra");
         extra.transform.parent = Level;
-        var end = new GameObject("Output", typeof(Output));
-        end.transform.parent = extra.transform;
-        end.transform.position = Get<LConductor>("Conductor").outputs[1].transform.position;
+        Output free = Get<LConductor>("Conductor").outputs[1];
+        Output end = End(extra, free.transform.position.x, free.transform.position.y);
 
         OutputController.Refresh();
         Player.Frame();
-        Assert.Equal(new[] { Get<LConductor>("Conductor").outputs[1] }, end.GetComponent<Output>().assignedInput);
+        Assert.Equal(new[] { free }, end.assignedInput);
 
         var t = new GameObject("TConductor", typeof(TConductor), typeof(Button), typeof(AudioSource));
         t.GetComponent<TConductor>().button = t.GetComponent<Button>();
-        for (int i = 0; i < 3; i++) new GameObject("Output", typeof(Output)).transform.parent = t.transform;
+        for (int i = 0; i < 3; i++) End(t, 0, 0);
         Globals.outc.RefreshTConductors();
         Assert.Equal(3, t.GetComponent<TConductor>().outputs.Length);
     }
@@ -89,9 +88,9 @@ public class EditorTests : SceneTest
     public void EndsLinkByDistancePreferPiecesAndStopAtDeadends()
     {
         Start();
-        Output a = End("A", 5, 5), b = End("B", 5.1f, 5), c = End("C", 5.3f, 5);
+        Output a = End(new GameObject("A"), 5, 5), b = End(new GameObject("B"), 5.1f, 5), c = End(new GameObject("C"), 5.3f, 5);
         Output[] line = Line(new Vector2(5, 5), new Vector2(8, 8));
-        Output d = End("D", 7, 7);
+        Output d = End(new GameObject("D"), 7, 7);
         Output[] litLine = Line(new Vector2(7, 7), new Vector2(7, 9));
         Globals.outc.RefreshBounds(true);
 
@@ -108,11 +107,11 @@ public class EditorTests : SceneTest
         Assert.Equal(new Vector2(5.3f, 5), (Vector2)GameObject.Find("Deadend").transform.position);
     }
 
-    private static Output End(string piece, float x, float y)
+    // An end at the world point x y, under the given piece.
+    private static Output End(GameObject piece, float x, float y)
     {
-        var go = new GameObject(piece);
         var end = new GameObject("Output", typeof(Output));
-        end.transform.parent = go.transform;
+        end.transform.parent = piece.transform;
         end.transform.position = new Vector3(x, y, 0);
         return end.GetComponent<Output>();
     }
@@ -120,8 +119,7 @@ public class EditorTests : SceneTest
     private static Output[] Line(Vector2 from, Vector2 to)
     {
         var go = new GameObject("Line", typeof(PathLine));
-        Output p0 = End("p0", from.x, from.y), p1 = End("p1", to.x, to.y);
-        p0.transform.parent = p1.transform.parent = go.transform;
+        Output p0 = End(go, from.x, from.y), p1 = End(go, to.x, to.y);
         p0.boundPoint = p1;
         p1.boundPoint = p0;
         return go.GetComponent<PathLine>().outputs = new[] { p0, p1 };

@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             var found = Engine.objects.Where(g => g.inScene && g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToList();
             Array typed = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+            Array.Copy(found.ToArray(), typed, found.Count);
             return (Object[])typed;
         }
     }

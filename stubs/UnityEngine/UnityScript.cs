@@ -16,7 +16,7 @@ namespace UnityScript.Lang
         public System.Array ToBuiltin(Type type)
         {
             System.Array typed = System.Array.CreateInstance(type, items.Count);
-            for (int i = 0; i < items.Count; i++) typed.SetValue(items[i], i);
+            System.Array.Copy(items.ToArray(), typed, items.Count);
             return typed;
         }
     }
