@@ -9,8 +9,10 @@ public class EditorTests : SceneTest
     {
         Start(editor: true);
         Player.Run("tap 2 2");
-        Player.Run("rtap 3 3");
+        Player.Run("tap 2 2.5");
+        Player.Run("rtap 2 3");
         Assert.True(Shown("Drawing Line"));
+        Assert.Equal(2.5f, GameObject.Find("Drawing Line").GetComponent<MeshFilter>().mesh.vertices[2].y, 3);
         Player.Run("key Q");
         Assert.False(Shown("Drawing Line"));
 
