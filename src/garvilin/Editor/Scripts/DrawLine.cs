@@ -359,12 +359,13 @@ public class DrawLine : MonoBehaviour
 	}
 	public virtual Vector2 GetCross(Vector2 src0, Vector2 dest0, Vector2 src1, Vector2 dest1)
 	{
-		if (((dest1.y - src1.y) * (dest0.x - src0.x) - (dest1.x - src1.x) * (dest0.y - src0.y)) == 0)
+		float denominator = ((dest1.y - src1.y) * (dest0.x - src0.x) - (dest1.x - src1.x) * (dest0.y - src0.y));
+		if (denominator == 0)
 		{
 			return src1;
 		}
-		float t0 = ((dest1.x - src1.x) * (src0.y - src1.y) - (dest1.y - src1.y) * (src0.x - src1.x)) / ((dest1.y - src1.y) * (dest0.x - src0.x) - (dest1.x - src1.x) * (dest0.y - src0.y));
-		float t1 = ((dest0.x - src0.x) * (src0.y - src1.y) - (dest0.y - src0.y) * (src0.x - src1.x)) / ((dest1.y - src1.y) * (dest0.x - src0.x) - (dest1.x - src1.x) * (dest0.y - src0.y));
+		float t0 = ((dest1.x - src1.x) * (src0.y - src1.y) - (dest1.y - src1.y) * (src0.x - src1.x)) / denominator;
+		float t1 = ((dest0.x - src0.x) * (src0.y - src1.y) - (dest0.y - src0.y) * (src0.x - src1.x)) / denominator;
 		float x = src0.x + t0 * (dest0.x - src0.x);
 		float y = src0.y + t0 * (dest0.y - src0.y);
 		return new Vector2(x, y);
