@@ -1,4 +1,4 @@
-// A stand-in for UnityScript's runtime library: the dynamic Array and the length helper that the scripts call.
+// A stand-in for UnityScript's runtime library: the dynamic Array that the scripts use.
 using System;
 using System.Collections.Generic;
 
@@ -19,10 +19,5 @@ namespace UnityScript.Lang
             System.Array.Copy(items.ToArray(), typed, items.Count);
             return typed;
         }
-    }
-
-    public static class Extensions
-    {
-        public static int get_length(System.Array a) => a.Length;
     }
 }

@@ -1,8 +1,5 @@
-#pragma warning disable 109
 using System;
 using UnityEngine;
-using UnityScript;
-using UnityScript.Lang;
 [Serializable]
 public class DrawLine : MonoBehaviour
 {
@@ -27,7 +24,7 @@ public class DrawLine : MonoBehaviour
 	public virtual void Start()
 	{
 		width /= 2;
-		UnityEngine.MonoBehaviour.print(this.GetCross(new Vector2(0, 0), new Vector2(10, 0), new Vector2(5, 5), new Vector2(5, -5)));
+		print(GetCross(new Vector2(0, 0), new Vector2(10, 0), new Vector2(5, 5), new Vector2(5, -5)));
 	}
 	public virtual void Update()
 	{
@@ -127,12 +124,12 @@ public class DrawLine : MonoBehaviour
 		mouseIsMoved = false;
 		int sign = (int)Mathf.Sign(position.x - startPos.x);
 		Vector2 normalized = (position - startPos).normalized;
-		float angle = Vector2.Angle(Vector2.up, normalized) * (float)sign;
-		MeshFilter meshFilter = (MeshFilter)go.GetComponent(typeof(MeshFilter));
+		float angle = Vector2.Angle(Vector2.up, normalized) * sign;
+		MeshFilter meshFilter = go.GetComponent<MeshFilter>();
 		Mesh mesh = meshFilter.mesh;
-		Vector3[] vertices = new Vector3[Extensions.get_length(mesh.vertices) + 2];
+		Vector3[] vertices = new Vector3[mesh.vertices.Length + 2];
 		var i = 0;
-		for (; i < Extensions.get_length(mesh.vertices); i++)
+		for (; i < mesh.vertices.Length; i++)
 		{
 			vertices[i] = mesh.vertices[i];
 		}
@@ -141,10 +138,10 @@ public class DrawLine : MonoBehaviour
 		oldLine1Src = new Vector2(vertices[i - 1].x, vertices[i - 1].y);
 		oldLine1Dest = new Vector2(vertices[i - 3].x, vertices[i - 3].y);
 		mesh.vertices = vertices;
-		int[] triangles = new int[(Extensions.get_length(vertices) - 2) * 3];
+		int[] triangles = new int[(vertices.Length - 2) * 3];
 		var triIndex = 0;
 		i = 0;
-		for (; i < Extensions.get_length(vertices) - 2; i++)
+		for (; i < vertices.Length - 2; i++)
 		{
 			if (i % 2 == 0)
 			{
@@ -161,19 +158,19 @@ public class DrawLine : MonoBehaviour
 			triIndex += 3;
 		}
 		mesh.triangles = triangles;
-		Vector3[] normals = new Vector3[Extensions.get_length(mesh.vertices)];
+		Vector3[] normals = new Vector3[mesh.vertices.Length];
 		i = 0;
-		for (; i < Extensions.get_length(vertices); i++)
+		for (; i < vertices.Length; i++)
 		{
 			normals[i] = -Vector3.forward;
 		}
 		mesh.normals = normals;
-		Vector2[] uvs = new Vector2[Extensions.get_length(mesh.vertices)];
+		Vector2[] uvs = new Vector2[mesh.vertices.Length];
 		var prevV = 0f;
 		i = 0;
 		float curU;
 		float curV;
-		for (; i < Extensions.get_length(mesh.vertices); i++)
+		for (; i < mesh.vertices.Length; i++)
 		{
 			if (i % 2 == 0)
 			{
@@ -183,7 +180,7 @@ public class DrawLine : MonoBehaviour
 				{
 					curV = prevV + (Vector2.Distance(mesh.vertices[i], mesh.vertices[i - 1]) / pathLine.length);
 				}
-				if (i == Extensions.get_length(mesh.vertices) - 2)
+				if (i == mesh.vertices.Length - 2)
 				{
 					curV = 1;
 				}
@@ -197,7 +194,7 @@ public class DrawLine : MonoBehaviour
 					curV = prevV + (Vector2.Distance(mesh.vertices[i - 1], mesh.vertices[i - 2]) / pathLine.length);
 					prevV = curV;
 				}
-				if (i == Extensions.get_length(mesh.vertices) - 1)
+				if (i == mesh.vertices.Length - 1)
 				{
 					curV = 1;
 				}
@@ -229,21 +226,21 @@ public class DrawLine : MonoBehaviour
 		pathLine.outputs = new Output[2];
 		pathLine.outputs[0] = p0Output;
 		pathLine.outputs[1] = p1Output;
-		MeshFilter meshFilter = (MeshFilter)go.GetComponent(typeof(MeshFilter));
+		MeshFilter meshFilter = go.GetComponent<MeshFilter>();
 		Mesh mesh = meshFilter.mesh;
 		Vector3[] vertices = mesh.vertices;
 		int[] triangles = mesh.triangles;
-		Vector3[] normals = new Vector3[Extensions.get_length(mesh.vertices)];
+		Vector3[] normals = new Vector3[mesh.vertices.Length];
 		var i = 0;
-		for (; i < Extensions.get_length(vertices); i++)
+		for (; i < vertices.Length; i++)
 		{
 			normals[i] = -Vector3.forward;
 		}
 		mesh.normals = normals;
-		Vector2[] uvs = new Vector2[Extensions.get_length(mesh.vertices)];
+		Vector2[] uvs = new Vector2[mesh.vertices.Length];
 		var prevV = 0f;
 		i = 0;
-		for (; i < Extensions.get_length(mesh.vertices); i++)
+		for (; i < mesh.vertices.Length; i++)
 		{
 			float curU;
 			float curV;
@@ -255,7 +252,7 @@ public class DrawLine : MonoBehaviour
 				{
 					curV = prevV + (Vector2.Distance(mesh.vertices[i], mesh.vertices[i - 1]) / pathLine.length);
 				}
-				if (i == Extensions.get_length(mesh.vertices) - 2)
+				if (i == mesh.vertices.Length - 2)
 				{
 					curV = 1;
 				}
@@ -269,7 +266,7 @@ public class DrawLine : MonoBehaviour
 					curV = prevV + (Vector2.Distance(mesh.vertices[i - 1], mesh.vertices[i - 2]) / pathLine.length);
 					prevV = curV;
 				}
-				if (i == Extensions.get_length(mesh.vertices) - 1)
+				if (i == mesh.vertices.Length - 1)
 				{
 					curV = 1;
 				}
@@ -283,19 +280,19 @@ public class DrawLine : MonoBehaviour
 	{
 		isDrawing = false;
 		Vector2 position = Sys.MouseWorldPos(true);
-		MeshFilter meshFilter = (MeshFilter)go.GetComponent(typeof(MeshFilter));
+		MeshFilter meshFilter = go.GetComponent<MeshFilter>();
 		Mesh mesh = meshFilter.mesh;
-		Vector3[] vertices = new Vector3[Extensions.get_length(mesh.vertices) - 2];
+		Vector3[] vertices = new Vector3[mesh.vertices.Length - 2];
 		var i = 0;
-		for (; i < Extensions.get_length(vertices); i++)
+		for (; i < vertices.Length; i++)
 		{
 			vertices[i] = mesh.vertices[i];
 		}
 		mesh.vertices = vertices;
-		int[] triangles = new int[(Extensions.get_length(vertices) - 2) * 3];
+		int[] triangles = new int[(vertices.Length - 2) * 3];
 		var triIndex = 0;
 		i = 0;
-		for (; i < Extensions.get_length(vertices) - 2; i++)
+		for (; i < vertices.Length - 2; i++)
 		{
 			if (i % 2 == 0)
 			{
@@ -312,17 +309,17 @@ public class DrawLine : MonoBehaviour
 			triIndex += 3;
 		}
 		mesh.triangles = triangles;
-		Vector3[] normals = new Vector3[Extensions.get_length(mesh.vertices)];
+		Vector3[] normals = new Vector3[mesh.vertices.Length];
 		i = 0;
-		for (; i < Extensions.get_length(vertices); i++)
+		for (; i < vertices.Length; i++)
 		{
 			normals[i] = -Vector3.forward;
 		}
 		mesh.normals = normals;
-		Vector2[] uvs = new Vector2[Extensions.get_length(mesh.vertices)];
+		Vector2[] uvs = new Vector2[mesh.vertices.Length];
 		var prevV = 0f;
 		i = 0;
-		for (; i < Extensions.get_length(mesh.vertices); i++)
+		for (; i < mesh.vertices.Length; i++)
 		{
 			float curU;
 			float curV;
@@ -334,7 +331,7 @@ public class DrawLine : MonoBehaviour
 				{
 					curV = prevV + (Vector2.Distance(mesh.vertices[i], mesh.vertices[i - 1]) / pathLine.length);
 				}
-				if (i == Extensions.get_length(mesh.vertices) - 2)
+				if (i == mesh.vertices.Length - 2)
 				{
 					curV = 1;
 				}
@@ -348,7 +345,7 @@ public class DrawLine : MonoBehaviour
 					curV = prevV + (Vector2.Distance(mesh.vertices[i - 1], mesh.vertices[i - 2]) / pathLine.length);
 					prevV = curV;
 				}
-				if (i == Extensions.get_length(mesh.vertices) - 1)
+				if (i == mesh.vertices.Length - 1)
 				{
 					curV = 1;
 				}
@@ -375,26 +372,26 @@ public class DrawLine : MonoBehaviour
 		Vector2 position = Sys.MouseWorldPos(true);
 		int sign = (int)Mathf.Sign(position.x - startPos.x);
 		Vector2 normalized = (position - startPos).normalized;
-		float angle = Vector2.Angle(Vector2.up, normalized) * (float)sign;
+		float angle = Vector2.Angle(Vector2.up, normalized) * sign;
 		float sector = Mathf.Floor(Mathf.Abs((angle - 90) / 45)) - 1;
 		labAngle.text = ((Mathf.Abs((angle - 90) / 45) - sector) * 45).ToString();
-		MeshFilter meshFilter = (MeshFilter)go.GetComponent(typeof(MeshFilter));
+		MeshFilter meshFilter = go.GetComponent<MeshFilter>();
 		if (mouseOldPos != position)
 		{
 			mouseIsMoved = true;
 		}
-		Vector3[] vertices = new Vector3[Extensions.get_length(meshFilter.mesh.vertices)];
+		Vector3[] vertices = new Vector3[meshFilter.mesh.vertices.Length];
 		var i = 0;
-		for (; i < (Extensions.get_length(meshFilter.mesh.vertices) - 4); i++)
+		for (; i < (meshFilter.mesh.vertices.Length - 4); i++)
 		{
 			vertices[i] = meshFilter.mesh.vertices[i];
 		}
-		Vector2 line0Src = new Vector2(startPos.x + (Mathf.Sin(0.0174532924f * (angle - 90)) * width), startPos.y + (Mathf.Cos(0.0174532924f * (angle - 90)) * width));
-		Vector2 line0Dest = new Vector2(position.x + (Mathf.Sin(0.0174532924f * (angle - 90)) * width), position.y + (Mathf.Cos(0.0174532924f * (angle - 90)) * width));
-		Vector2 line1Src = new Vector2(startPos.x + (Mathf.Sin(0.0174532924f * (angle + 90)) * width), startPos.y + (Mathf.Cos(0.0174532924f * (angle + 90)) * width));
-		Vector2 line1Dest = new Vector2(position.x + (Mathf.Sin(0.0174532924f * (angle + 90)) * width), position.y + (Mathf.Cos(0.0174532924f * (angle + 90)) * width));
-		Vector2 crossLine0 = this.GetCross(oldLine0Src, oldLine0Dest, line0Src, line0Dest);
-		Vector2 crossLine1 = this.GetCross(oldLine1Src, oldLine1Dest, line1Src, line1Dest);
+		Vector2 line0Src = new Vector2(startPos.x + (Mathf.Sin(Mathf.Deg2Rad * (angle - 90)) * width), startPos.y + (Mathf.Cos(Mathf.Deg2Rad * (angle - 90)) * width));
+		Vector2 line0Dest = new Vector2(position.x + (Mathf.Sin(Mathf.Deg2Rad * (angle - 90)) * width), position.y + (Mathf.Cos(Mathf.Deg2Rad * (angle - 90)) * width));
+		Vector2 line1Src = new Vector2(startPos.x + (Mathf.Sin(Mathf.Deg2Rad * (angle + 90)) * width), startPos.y + (Mathf.Cos(Mathf.Deg2Rad * (angle + 90)) * width));
+		Vector2 line1Dest = new Vector2(position.x + (Mathf.Sin(Mathf.Deg2Rad * (angle + 90)) * width), position.y + (Mathf.Cos(Mathf.Deg2Rad * (angle + 90)) * width));
+		Vector2 crossLine0 = GetCross(oldLine0Src, oldLine0Dest, line0Src, line0Dest);
+		Vector2 crossLine1 = GetCross(oldLine1Src, oldLine1Dest, line1Src, line1Dest);
 		if ((isContinue && mouseIsMoved))
 		{
 			vertices[i] = new Vector3(crossLine0.x, crossLine0.y, 0);
@@ -402,11 +399,11 @@ public class DrawLine : MonoBehaviour
 		}
 		else
 		{
-			vertices[i] = new Vector3(startPos.x + (Mathf.Sin(0.0174532924f * (angle - 90)) * width), startPos.y + (Mathf.Cos(0.0174532924f * (angle - 90)) * width), 0);
-			vertices[i + 1] = new Vector3(startPos.x + (Mathf.Sin(0.0174532924f * (angle + 90)) * width), startPos.y + (Mathf.Cos(0.0174532924f * (angle + 90)) * width), 0);
+			vertices[i] = new Vector3(startPos.x + (Mathf.Sin(Mathf.Deg2Rad * (angle - 90)) * width), startPos.y + (Mathf.Cos(Mathf.Deg2Rad * (angle - 90)) * width), 0);
+			vertices[i + 1] = new Vector3(startPos.x + (Mathf.Sin(Mathf.Deg2Rad * (angle + 90)) * width), startPos.y + (Mathf.Cos(Mathf.Deg2Rad * (angle + 90)) * width), 0);
 		}
-		vertices[i + 2] = new Vector3(position.x + (Mathf.Sin(0.0174532924f * (angle - 90)) * width), position.y + (Mathf.Cos(0.0174532924f * (angle - 90)) * width), 0);
-		vertices[i + 3] = new Vector3(position.x + (Mathf.Sin(0.0174532924f * (angle + 90)) * width), position.y + (Mathf.Cos(0.0174532924f * (angle + 90)) * width), 0);
+		vertices[i + 2] = new Vector3(position.x + (Mathf.Sin(Mathf.Deg2Rad * (angle - 90)) * width), position.y + (Mathf.Cos(Mathf.Deg2Rad * (angle - 90)) * width), 0);
+		vertices[i + 3] = new Vector3(position.x + (Mathf.Sin(Mathf.Deg2Rad * (angle + 90)) * width), position.y + (Mathf.Cos(Mathf.Deg2Rad * (angle + 90)) * width), 0);
 		meshFilter.mesh.vertices = vertices;
 	}
 	public virtual Vector2 MouseWorldPos()
@@ -419,7 +416,7 @@ public class DrawLine : MonoBehaviour
 	}
 	public virtual void DeletLastLine()
 	{
-		UnityEngine.Object.Destroy(go);
+		Destroy(go);
 	}
 	public virtual void SaveMesh()
 	{
