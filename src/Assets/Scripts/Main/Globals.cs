@@ -4,10 +4,10 @@ using UnityEngine.UI;
 
 public static class State
 {
-    [NonSerialized] public static int menu = Convert.ToInt32(0); //== 0
-    [NonSerialized] public static int game = Convert.ToInt32(1); //== 1
-    [NonSerialized] public static int gameOver= Convert.ToInt32(2); //== 2
-    [NonSerialized] public static int finish = Convert.ToInt32(3); //== 3
+    [NonSerialized] public static int menu = 0;
+    [NonSerialized] public static int game = 1;
+    [NonSerialized] public static int gameOver = 2;
+    [NonSerialized] public static int finish = 3;
 }
 
 public class Globals : MonoBehaviour
