@@ -9,7 +9,7 @@ public class LConductor : MonoBehaviour
     public Output[]   outputs;
 
 	public Button button;
-	public UnityEngine.AudioClip sfx_Switch;
+	public AudioClip sfx_Switch;
 
     private bool isStarted;
     private bool lineFinished;
@@ -21,14 +21,14 @@ public class LConductor : MonoBehaviour
 
     private Output assignedOut;
 
-    private UnityEngine.AudioSource aud;
-    private UnityEngine.Renderer rend;
+    private AudioSource aud;
+    private Renderer rend;
 
     public virtual void Start()
     {
         length = 1;
-		aud = GetComponent<UnityEngine.AudioSource>();
-		rend = GetComponent<UnityEngine.Renderer>();
+		aud = GetComponent<AudioSource>();
+		rend = GetComponent<Renderer>();
 	}
 
 	public virtual void Update()

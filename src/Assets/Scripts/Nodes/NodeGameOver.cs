@@ -31,8 +31,8 @@ public class NodeGameOver : MonoBehaviour
 
     public virtual void Start()
     {
-        sprOuter = (SpriteRenderer)GetComponent(typeof(SpriteRenderer));
-        sprInner = (SpriteRenderer)center.GetComponent(typeof(SpriteRenderer));
+        sprOuter = GetComponent<SpriteRenderer>();
+        sprInner = center.GetComponent<SpriteRenderer>();
 
         startBlotScale = blot.localScale.x;
 		Vector2 offset = blot.GetComponent<Renderer>().material.mainTextureOffset;
@@ -87,15 +87,15 @@ public class NodeGameOver : MonoBehaviour
 
             GetComponent<AudioSource>().volume = Mathf.Lerp(aVol, 0, (Time.time - startTime) * 0.2f);
 
-            if (!(Time.time <= blotsTimer))
+            if (Time.time > blotsTimer)
             {
                 if (blotsCounter < 15)
                 {
-                    Blot bloSm = (Blot)Instantiate(blotSmall, transform.position, Quaternion.identity).GetComponent(typeof(Blot));
-                    bloSm.transform.parent = Globals.levelContainer;
+                    Blot smallBlot = Instantiate(blotSmall, transform.position, Quaternion.identity).GetComponent<Blot>();
+                    smallBlot.transform.parent = Globals.levelContainer;
 
-                    bloSm.scale = (Time.time - startTime) * 0.25f;
-                    bloSm.center = transform.position;
+                    smallBlot.scale = (Time.time - startTime) * 0.25f;
+                    smallBlot.center = transform.position;
 
                     blotsTimer = Time.time + UnityEngine.Random.Range(0.2f, 0.4f);
                     blotsCounter++;

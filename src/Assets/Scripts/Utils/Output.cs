@@ -15,13 +15,11 @@ public class Output : MonoBehaviour
 
     public Output boundPoint;
 
-    public float speedFactor;
+    public float speedFactor = 1;
 
     public NodeStarter starter;
 
     public bool isWorkOut;
-
-    public Output() => speedFactor = 1;
 
     public virtual void Start()
     {
@@ -53,7 +51,7 @@ public class Output : MonoBehaviour
                 canAssign = true;
                 if (o.boundPoint) if (o.boundPoint.isInput) canAssign = false;
 
-                if (!o.deadend && canAssign != false)
+                if (!o.deadend && canAssign)
                 {
                     hasEnd = false;
 

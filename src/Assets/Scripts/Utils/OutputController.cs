@@ -21,7 +21,7 @@ public class OutputController : MonoBehaviour
         if (refresh || refreshS)
         {
             RefreshBounds(true);
-            refresh = false;;
+            refresh = false;
             refreshS = false;
         }
     }
@@ -37,37 +37,37 @@ public class OutputController : MonoBehaviour
 			if (clear) o.Clear();
 			o.assignedInput = null;
 
-            UnityScript.Lang.Array tempAr = new UnityScript.Lang.Array();
-            foreach (Output o2 in outputs) if (!o.Equals(o2)) if (!(Vector2.Distance(o.gameObject.transform.position, o2.gameObject.transform.position) >= 0.15f)) tempAr.Push(o2);
+            UnityScript.Lang.Array near = new UnityScript.Lang.Array();
+            foreach (Output o2 in outputs) if (!o.Equals(o2)) if (Vector2.Distance(o.gameObject.transform.position, o2.gameObject.transform.position) < 0.15f) near.Push(o2);
 
-            if (tempAr.length > 0)
+            if (near.length > 0)
             {
-                Output[] b = (Output[])tempAr.ToBuiltin(typeof(Output));
-                bool addedSelf = false;
+                Output[] nearOutputs = (Output[])near.ToBuiltin(typeof(Output));
+                bool nearPiece = false;
 
-                bool isPL = false;
-                UnityScript.Lang.Array tempAr2 = new UnityScript.Lang.Array();
+                bool nearPathLine = false;
+                UnityScript.Lang.Array pieceOutputs = new UnityScript.Lang.Array();
 
-                foreach (Output o1 in b) if (!o1.unique)
+                foreach (Output o1 in nearOutputs) if (!o1.unique)
                 {
 
-                    if (!(PathLine)(o1.transform.parent).GetComponent(typeof(PathLine)))
+                    if (!o1.transform.parent.GetComponent<PathLine>())
                     {
-                        tempAr2.Push(o1);
-                        addedSelf = true;
+                        pieceOutputs.Push(o1);
+                        nearPiece = true;
                     }
-                    if ((PathLine)(o1.transform.parent).GetComponent(typeof(PathLine)))
+                    if (o1.transform.parent.GetComponent<PathLine>())
                     {
-                        isPL = true;
+                        nearPathLine = true;
                     }
                 }
 
-                if (addedSelf)
+                if (nearPiece)
                 {
-                    if (isPL) b = (Output[])tempAr2.ToBuiltin(typeof(Output));
+                    if (nearPathLine) nearOutputs = (Output[])pieceOutputs.ToBuiltin(typeof(Output));
                 }
 
-                o.assignedInput = b;
+                o.assignedInput = nearOutputs;
 
 			}
 		}

@@ -53,10 +53,10 @@ public class SnapGrid : MonoBehaviour
 
 		foreach (Output o in outs)
 		{
-			if (!(Vector2.Distance(o.gameObject.transform.position, transform.position) >= minLen))
+			if (Vector2.Distance(o.gameObject.transform.position, transform.position) < minLen)
 			{
-				if (!o.Equals((Output)transform.GetChild(0).GetChild(0).GetComponent(typeof(Output))))
-					if (!o.Equals((Output)transform.GetChild(0).GetChild(1).GetComponent(typeof(Output))))
+				if (!o.Equals(transform.GetChild(0).GetChild(0).GetComponent<Output>()))
+					if (!o.Equals(transform.GetChild(0).GetChild(1).GetComponent<Output>()))
 						if (!o.transform.parent.parent.name.Substring(0, 5).Equals("Condu"))
 						{
 							minLen = Vector2.Distance(o.gameObject.transform.position, transform.position);
@@ -68,16 +68,14 @@ public class SnapGrid : MonoBehaviour
 		Vector3 vec = Sys.Vector3Abs(transform.position - nOut.transform.position);
 		if (vec.y > vec.x)
 		{
-			int prop = -90;
 			Vector3 vec2 = transform.eulerAngles;
-			vec2.z = prop;
+			vec2.z = -90;
 			transform.eulerAngles = vec2;
 		}
 		else
 		{
-			int prop = 0;
 			Vector3 vec2 = transform.eulerAngles;
-			vec2.z = prop;
+			vec2.z = 0;
 			transform.eulerAngles = vec2;
 		}
 
