@@ -22,16 +22,16 @@ public virtual void Start(){
 }
 
 public virtual void Update(){
-	Output[] b_out = null;
-	bool boo = false;
+	Output[] tree = null;
+	bool allWorkOut = false;
 	
 	if(!levelEnded){
-		bool well = true;
+		bool allFinished = true;
 		bool all = true;
 		foreach (var finish in finishes)
 		{
 			if (!finish.hasFinished)
-				well = false;
+				allFinished = false;
 			if (!finish.activated)
 				all = false;
 		}
@@ -48,7 +48,7 @@ public virtual void Update(){
 		}	
 			
 			
-		if (well)
+		if (allFinished)
 		if ( Globals.gameState == State.finish ){
 			
 		
@@ -91,7 +91,7 @@ public virtual void Update(){
 	}
 	
 	if (starters.Length >0){
-		bool well = true;
+		bool noChances = true;
 			
 		
 		for (int i = 0; i < starters.Length; i++){
@@ -99,20 +99,20 @@ public virtual void Update(){
 			if ( starters[i].outputTree != null) {
 			
 			
-			b_out = (starters[i].outputTree.ToBuiltin( typeof(Output) ) as Output[] );
+			tree = (starters[i].outputTree.ToBuiltin( typeof(Output) ) as Output[] );
 			
 	
-			if (b_out.Length >0)
+			if (tree.Length >0)
 			{
 				
-				boo = true;
-				foreach (var j in b_out)
-					if (j.isWorkOut == false){
-						boo = false;
+				allWorkOut = true;
+				foreach (var o in tree)
+					if (o.isWorkOut == false){
+						allWorkOut = false;
 						print("NOT workout");
 					
 					}
-					if (boo && !starters[i].disabling){
+					if (allWorkOut && !starters[i].disabling){
 					StartCoroutine(starters[i].StopAudio());
 					print("Stopped");
 					}
@@ -121,12 +121,12 @@ public virtual void Update(){
 			
 		}
 			
-			if (!starters[i].started  || ! boo)
-				well = false;
+			if (!starters[i].started  || ! allWorkOut)
+				noChances = false;
 		}
 		
 		
-		if (well && !levelEnded && Globals.gameState == State.game ){
+		if (noChances && !levelEnded && Globals.gameState == State.game ){
 			print("nochances2");
 			AllLightDown();
 			
@@ -142,12 +142,12 @@ public virtual void Update(){
 		
 	}
 	
-	if (Input.GetKeyDown(KeyCode.P) && b_out != null)
+	if (Input.GetKeyDown(KeyCode.P) && tree != null)
 	{
-		foreach (var th in b_out)
+		foreach (var o in tree)
 		{
-			print(th);
-			print(th.transform.parent.name);
+			print(o);
+			print(o.transform.parent.name);
 			print("----------");
 		}
 	}
@@ -196,13 +196,13 @@ public virtual void ResetStates(){
 
 public virtual IEnumerator ResetStates_Yield(){
 Transform levelParent = levelContainer.GetChild(0);
-var br = new UnityScript.Lang.Array();
+var angleList = new UnityScript.Lang.Array();
  for(var i = 0; i< levelParent.childCount;i++  )
 {
- br.Push(levelParent.GetChild(i).eulerAngles.z);
+ angleList.Push(levelParent.GetChild(i).eulerAngles.z);
 }
 
-float[] angle = (br.ToBuiltin(typeof(float)) as float[]);
+float[] angle = (angleList.ToBuiltin(typeof(float)) as float[]);
 testAnges = angle;
 
 bool flag = false;
