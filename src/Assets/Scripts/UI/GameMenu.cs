@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class GameMenu: MonoBehaviour
@@ -46,7 +45,7 @@ public class GameMenu: MonoBehaviour
 
         this.exitMenuFlag = true;
 
-        this.startPos_BtnMenuExit = (this.btn_ExitMenu.anchoredPosition);
+        this.startPos_BtnMenuExit = this.btn_ExitMenu.anchoredPosition;
 
         this.LevelListInit();
 
@@ -56,7 +55,7 @@ public class GameMenu: MonoBehaviour
 
         this.btn_NoAdsState = true;
 
-        if ((!PlayerPrefs.HasKey("SystemCounter")))
+        if (!PlayerPrefs.HasKey("SystemCounter"))
         {
             PlayerPrefs.SetInt("SystemCounter", 1);
             if (PlayerPrefs.HasKey("Progress"))
@@ -89,7 +88,7 @@ public class GameMenu: MonoBehaviour
 
     virtual public void   Update()
     {
-        if ((Input.GetKeyDown(KeyCode.Escape) && this.clickable))
+        if (Input.GetKeyDown(KeyCode.Escape) && this.clickable)
         {
             if (this.menuState == 0) this.ShowExitFromMain();
             else if (this.menuState == 1) this.ShowExitFromGame();
@@ -164,12 +163,12 @@ public class GameMenu: MonoBehaviour
 
     virtual public void   ShowExitFromMain()
     {
-        if ((this.menuState == 0))
+        if (this.menuState == 0)
         {
             this.StopAllCoroutines();
             this.StartCoroutine(this.ShowExitFromMainYield());
         }
-        else if ((this.menuState == 3))
+        else if (this.menuState == 3)
         {
             Application.Quit();
         }
@@ -203,7 +202,6 @@ public class GameMenu: MonoBehaviour
         ((Image)this.fadePlane.GetComponent(typeof(Image))).color = Globals.gamma.main;
         this.clickable = false;
         this.inputBlocker.SetActive(true);
-        AudioListener aListener = (AudioListener)Camera.main.gameObject.GetComponent(typeof(AudioListener));
 
         while (!flag)
         {
@@ -236,7 +234,7 @@ public class GameMenu: MonoBehaviour
         float timer = Time.realtimeSinceStartup;
         this.fadePlane.gameObject.SetActive(true);
         this.fadePlane.alpha = 0f;
-        if ((!this.scr_Win.gameObject.activeSelf))
+        if (!this.scr_Win.gameObject.activeSelf)
         {
             this.radialGrad.gameObject.SetActive(true);
             cGroup = (CanvasGroup)this.radialGrad.GetComponent(typeof(CanvasGroup));
@@ -245,7 +243,6 @@ public class GameMenu: MonoBehaviour
         this.clickable = false;
         this.inputBlocker.SetActive(true);
         Globals.game.PauseGame(false);
-        AudioListener aListener = (AudioListener)Camera.main.gameObject.GetComponent(typeof(AudioListener));
 
         while (!flag)
         {
@@ -260,7 +257,7 @@ public class GameMenu: MonoBehaviour
 
             if (timeScale > 0.25f)
             {
-                if ((this.scr_GameExit.gameObject.activeSelf || this.scr_Win.gameObject.activeSelf))
+                if (this.scr_GameExit.gameObject.activeSelf || this.scr_Win.gameObject.activeSelf)
                 {
                     this.scr_GameExit.gameObject.SetActive(false);
                     this.scr_Win.gameObject.SetActive(false);
@@ -292,7 +289,6 @@ public class GameMenu: MonoBehaviour
         this.clickable = false;
         this.inputBlocker.SetActive(true);
         Globals.game.PauseGame(false);
-        AudioListener aListener = (AudioListener)Camera.main.gameObject.GetComponent(typeof(AudioListener));
 
         while (!flag)
         {
@@ -334,7 +330,6 @@ public class GameMenu: MonoBehaviour
         this.clickable = false;
         this.inputBlocker.SetActive(true);
         Globals.game.PauseGame(true);
-        AudioListener aListener = (AudioListener)Camera.main.gameObject.GetComponent(typeof(AudioListener));
 
         while (!flag)
         {
@@ -498,7 +493,7 @@ public class GameMenu: MonoBehaviour
     {
         string url = "http://twitter.com/intent/tweet";
 
-        Application.OpenURL((((((((url + "?text=") + WWW.EscapeURL("Try the new and exciting puzzle game!")) + "&url=") + WWW.EscapeURL("https://dash.example/")) + "&related=") + WWW.EscapeURL("@VelvaVan")) + "&lang=") + WWW.EscapeURL("en"));
+        Application.OpenURL(url + "?text=" + WWW.EscapeURL("Try the new and exciting puzzle game!") + "&url=" + WWW.EscapeURL("https://dash.example/") + "&related=" + WWW.EscapeURL("@VelvaVan") + "&lang=" + WWW.EscapeURL("en"));
     } //ShareTwitter
 
     virtual public void   ShareVk()
