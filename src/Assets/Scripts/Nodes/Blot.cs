@@ -12,7 +12,7 @@ public class Blot : MonoBehaviour
     public virtual void Start()
     {
         startTime = Time.time;
-        direction = new Vector3(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-1f, 1f), 0).normalized;
+        direction = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0).normalized;
     }
 
     public virtual void Update()
